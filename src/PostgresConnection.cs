@@ -22,6 +22,8 @@ public class PostgresConnection : DbProviderDatabaseConnectionComponent<Postgres
 {
     public const string ComponentGuidString = "0841add2-99c6-414d-8ad9-1ee330799ff8";
 
+    public PostgresConnection() => DbProviderFactories.RegisterFactory(Provider, NpgsqlFactory.Instance);
+
     public override string Provider => "Npgsql";
 
     public override DatabaseSchema GetSchema(string? schemaOwner = null)

@@ -1,0 +1,1 @@
+namespace Carbon.Kit.Data.Ports;
