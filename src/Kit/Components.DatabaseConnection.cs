@@ -1,5 +1,5 @@
-using Carbon.Kit.Definition;
 using Carbon.Kit.Data.Utils;
+using Carbon.Kit.Definition;
 using Carbon.Kit.Models.DatabaseSchemaModel;
 using System.Collections.Generic;
 using System.Data;
