@@ -66,7 +66,7 @@ public class PostgresConnection : DbProviderDatabaseConnectionComponent<Postgres
                 // Each key must be the exact name of a builder property; an unknown key makes this
                 // null and the next line throws.
                 var prop = builder.GetType().GetProperty(parameter.Key);
-                prop!.SetValue(builder, Convert.ChangeType(parameter.Value, prop.PropertyType), null);
+                builder[prop!.Name] = parameter.Value;
             }
         }
         return builder;

@@ -15,8 +15,8 @@ public class PostgresConnectionTests
     private readonly PostgresConnection connection = new() { ConnectionString = Live };
 
     [Fact]
-    public void BuildConnectionStringSkipsEmptyValues()
-        => Equal("Host=localhost", connection.BuildConnectionString(new() { ["Host"] = "localhost", ["Port"] = "" }).ConnectionString);
+    public void BuildConnectionStringSkipsEmptyValuesAndParsesEnums()
+        => Equal("Host=localhost;SSL Mode=Require", connection.BuildConnectionString(new() { ["Host"] = "localhost", ["Port"] = "", ["SslMode"] = "Require" }).ConnectionString);
 
     [Fact]
     public void ConvertConnectionStringRoundTripsAndFailsEmpty()
