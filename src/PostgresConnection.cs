@@ -15,7 +15,7 @@ using System.Linq;
 
 namespace Carbon.Feature.Components.Postgres.DatabaseConnection;
 
-[DatabaseConnectionComponent("0841add2-99c6-414d-8ad9-1ee330799ff8", "Postgres Database Connection", "Postgres Database Connection")]
+[DatabaseConnectionComponent(ComponentGuidString, "Postgres Database Connection", "Postgres Database Connection")]
 [ComponentParameter("DEFAULT_SCHEMA", typeof(string), "Default Schema", false, null)]
 [ComponentParameter("SEARCH_PATH", typeof(string), "Search Path", false, null)]
 public class PostgresConnection : DbProviderDatabaseConnectionComponent<PostgresConnection>
